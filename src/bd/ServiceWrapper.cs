@@ -1,5 +1,8 @@
 using System;
+using System.Collections.Generic;
+using System.Runtime.Serialization;
 using System.ServiceModel;
+using System.ServiceModel.Description;
 
 namespace KactusDiscovery
 {
@@ -11,7 +14,33 @@ namespace KactusDiscovery
         {
             NetTcpBinding binding = new NetTcpBinding(SecurityMode.None);
             EndpointAddress direccion = new EndpointAddress("net.tcp://" + pStServidor + ":" + pStPuerto + "/" + typeof(T).Name.Substring(1));
-            Channel = new ChannelFactory<T>(binding, direccion).CreateChannel();
+            ChannelFactory<T> fabrica = new ChannelFactory<T>(binding, direccion);
+            AplicarTiposConocidos(fabrica.Endpoint);
+            Channel = fabrica.CreateChannel();
+        }
+
+        public static void AplicarTiposConocidos(ServiceEndpoint pEndpoint)
+        {
+            foreach (OperationDescription operacion in pEndpoint.Contract.Operations)
+            {
+                operacion.Behaviors.Remove<DataContractSerializerOperationBehavior>();
+                operacion.Behaviors.Add(new SerializadorOperacion(operacion));
+            }
+        }
+
+        class SerializadorOperacion : DataContractSerializerOperationBehavior
+        {
+            readonly OperationDescription g_operacion;
+
+            public SerializadorOperacion(OperationDescription pOperacion) : base(pOperacion)
+            {
+                g_operacion = pOperacion;
+            }
+
+            public override XmlObjectSerializer CreateSerializer(Type type, string name, string ns, IList<Type> knownTypes)
+            {
+                return base.CreateSerializer(type, name, ns, g_operacion.KnownTypes);
+            }
         }
     }
 }

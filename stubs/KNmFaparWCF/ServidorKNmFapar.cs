@@ -4,11 +4,12 @@ using System.Collections.Concurrent;
 using System.Linq;
 using System.ServiceModel;
 using System.Threading;
+using KactusDiscovery;
 using KNmFaparBD.ServiceReference;
 
 namespace KNmFaparWCF
 {
-    [ServiceBehavior(InstanceContextMode = InstanceContextMode.PerSession)]
+    [ServiceBehavior(InstanceContextMode = InstanceContextMode.PerSession, IncludeExceptionDetailInFaults = true)]
     public class ServidorKNmFapar : IKNmFaparWCF
     {
         static readonly ConcurrentDictionary<string, object> proveedores = new ConcurrentDictionary<string, object>();
@@ -18,7 +19,7 @@ namespace KNmFaparWCF
         public static ServiceHost Abrir(int pPuerto)
         {
             ServiceHost host = new ServiceHost(typeof(ServidorKNmFapar));
-            host.AddServiceEndpoint(typeof(IKNmFaparWCF), new NetTcpBinding(SecurityMode.None), "net.tcp://localhost:" + pPuerto + "/KNmFaparWCF");
+            ServiceWrapper<IKNmFaparWCF>.AplicarTiposConocidos(host.AddServiceEndpoint(typeof(IKNmFaparWCF), new NetTcpBinding(SecurityMode.None), "net.tcp://localhost:" + pPuerto + "/KNmFaparWCF"));
             host.Open();
             return host;
         }
