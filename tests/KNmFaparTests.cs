@@ -148,13 +148,22 @@ namespace KNmFaparBD.Tests
             int errores;
             servidor.AS_ApplyUpdates("proveedorReconexion", "fila2", 0, out errores, ref ownerData);
             Reiniciar();
-            servidor.EjecutarSQL(new Object[] { "SELECT 2" }, out datosSalida, out error);
-            Assert.Equal(new Object[] { "usuario", null, "SELECT 2" }, datosSalida);
-            Reiniciar();
             Assert.Equal("fila2", LeerRegistros("proveedorReconexion"));
             Reiniciar();
             COMException excepcion = Assert.Throws<COMException>(() => servidor.Generic(new Object[] { "x" }, out datosSalida));
             Assert.Contains("El tiempo de inactividad ha sido superado", excepcion.Message);
+        }
+
+        [Fact]
+        public void TiempoAgotado_NoReenviaLasEscrituras()
+        {
+            int errores;
+            Reiniciar();
+            Assert.Contains("TimeoutException", Assert.Throws<COMException>(() => servidor.EjecutarSQL(new Object[] { "UPDATE t" }, out datosSalida, out error)).Message);
+            servidor.Set_Appserver("localhost", puerto.ToString());
+            servidor.ProgramLogin(new Object[] { "usuario", "clave" }, out datosSalida, out error);
+            Reiniciar();
+            Assert.Contains("TimeoutException", Assert.Throws<COMException>(() => servidor.AS_ApplyUpdates("proveedorTiempo", "fila3", 0, out errores, ref ownerData)).Message);
         }
 
         [Fact]

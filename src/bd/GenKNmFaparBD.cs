@@ -48,12 +48,9 @@ namespace KNmFaparBD
                 if (data == null) return System.DBNull.Value;
                 return data;
             }
-            catch (TimeoutException)
+            catch (TimeoutException error)
             {
-                InicializaServer();
-                Object data = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
-                if (data == null) return System.DBNull.Value;
-                return data;
+                throw new System.Runtime.InteropServices.COMException(error.GetType().FullName + Message);
             }
             catch (Exception error)
             {
@@ -481,17 +478,9 @@ namespace KNmFaparBD
 
                 return acceso;
             }
-            catch (TimeoutException)
+            catch (TimeoutException error)
             {
-                InicializaServer();
-                Object[] datoIn = (Object[])pDataIN;
-                Object[] datoSalida;
-
-                int acceso = com.EjecutarSQL(datoIn, out datoSalida, out pStError);
-
-                pDataOUT = datoSalida;
-
-                return acceso;
+                throw new System.Runtime.InteropServices.COMException(error.GetType().FullName + "  " + Message);
             }
             catch (Exception error)
             {

@@ -12,7 +12,7 @@ namespace KactusDiscovery
 
         public ServiceWrapper(string pStServidor, string pStPuerto)
         {
-            NetTcpBinding binding = new NetTcpBinding(SecurityMode.None);
+            NetTcpBinding binding = new NetTcpBinding(SecurityMode.Transport);
             EndpointAddress direccion = new EndpointAddress("net.tcp://" + pStServidor + ":" + pStPuerto + "/" + typeof(T).Name.Substring(1));
             ChannelFactory<T> fabrica = new ChannelFactory<T>(binding, direccion);
             AplicarTiposConocidos(fabrica.Endpoint);

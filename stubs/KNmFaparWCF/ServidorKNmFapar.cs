@@ -19,7 +19,7 @@ namespace KNmFaparWCF
         public static ServiceHost Abrir(int pPuerto)
         {
             ServiceHost host = new ServiceHost(typeof(ServidorKNmFapar));
-            ServiceWrapper<IKNmFaparWCF>.AplicarTiposConocidos(host.AddServiceEndpoint(typeof(IKNmFaparWCF), new NetTcpBinding(SecurityMode.None), "net.tcp://localhost:" + pPuerto + "/KNmFaparWCF"));
+            ServiceWrapper<IKNmFaparWCF>.AplicarTiposConocidos(host.AddServiceEndpoint(typeof(IKNmFaparWCF), new NetTcpBinding(SecurityMode.Transport), "net.tcp://localhost:" + pPuerto + "/KNmFaparWCF"));
             host.Open();
             return host;
         }
