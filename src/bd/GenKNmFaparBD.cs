@@ -17,14 +17,14 @@ namespace KNmFaparBD
         Object g_data_in, g_data_out;
         string g_Txterror;
 
-        string g_valueA;
-        string g_valueB;
+        string g_stServidor;
+        string g_stPuerto;
 
         public KNmFapar() { }
 
         private void InicializaServer()
         {
-            Set_Appserver(g_valueA, g_valueB);
+            Set_Appserver(g_stServidor, g_stPuerto);
             if (ProgramLogin(g_data_in, out g_data_out, out g_Txterror) == 1)
                 throw new System.Runtime.InteropServices.COMException(g_Txterror);
         }
@@ -233,11 +233,11 @@ namespace KNmFaparBD
             }
         }
 
-        public void Set_Appserver(string valueA, string valueB)
+        public void Set_Appserver(string pStServidor, string pStPuerto)
         {
-            g_valueA = valueA;
-            g_valueB = valueB;
-            com = new ServiceWrapper<KNmFaparBD.ServiceReference.IKNmFaparWCF>(valueA, valueB).Channel;
+            g_stServidor = pStServidor;
+            g_stPuerto = pStPuerto;
+            com = new ServiceWrapper<KNmFaparBD.ServiceReference.IKNmFaparWCF>(pStServidor, pStPuerto).Channel;
         }
         private void OnChannelFaulted(object sender, EventArgs e)
         {

@@ -7,7 +7,7 @@ namespace KNmFaparBD
     [GuidAttribute("F554FEB4-7BCB-4680-AA4F-764A5932EEF4")]
     public interface IKNmFapar
     {
-        void Set_Appserver(string valueA, string valueB);
+        void Set_Appserver(string pStServidor, string pStPuerto);
         int ProgramLogin(Object p_data_in, out Object p_data_out, out string p_txtError);
         int Generic(object pDataIN, out object pDataOUT);
         DateTime BuscarFechaServidor();
