@@ -12,7 +12,7 @@ namespace KNmFaparBD
     [ProgId("KNmFaparBD.KNmFapar")]
     public class KNmFapar : IKNmFapar,Midas.IAppServer,IDisposable
     {
-        private string Message = "El tiempo de inactividad ha sido superado, por favor ingrese nuevamente";
+        private string g_MensajeInactividad = "El tiempo de inactividad ha sido superado, por favor ingrese nuevamente";
         ServiceReference.IKNmFaparWCF com;
         Object g_data_in, g_data_out;
         string g_Txterror;
@@ -50,7 +50,7 @@ namespace KNmFaparBD
             }
             catch (TimeoutException error)
             {
-                throw new System.Runtime.InteropServices.COMException(error.GetType().FullName + Message);
+                throw new System.Runtime.InteropServices.COMException(error.GetType().FullName + g_MensajeInactividad);
             }
             catch (Exception error)
             {
@@ -127,7 +127,7 @@ namespace KNmFaparBD
             }
             catch (TimeoutException error)
             {
-                throw new System.Runtime.InteropServices.COMException(error.GetType().FullName + Message);
+                throw new System.Runtime.InteropServices.COMException(error.GetType().FullName + g_MensajeInactividad);
             }
             catch (Exception error)
             {
@@ -152,7 +152,7 @@ namespace KNmFaparBD
             }
             catch (TimeoutException error)
             {
-                throw new System.Runtime.InteropServices.COMException(error.GetType().FullName + Message);
+                throw new System.Runtime.InteropServices.COMException(error.GetType().FullName + g_MensajeInactividad);
             }
             catch (Exception error)
             {
@@ -176,7 +176,7 @@ namespace KNmFaparBD
             }
             catch (TimeoutException error)
             {
-                throw new System.Runtime.InteropServices.COMException(error.GetType().FullName + Message);
+                throw new System.Runtime.InteropServices.COMException(error.GetType().FullName + g_MensajeInactividad);
             }
             catch (Exception error)
             {
@@ -201,7 +201,7 @@ namespace KNmFaparBD
             }
             catch (TimeoutException error)
             {
-                throw new System.Runtime.InteropServices.COMException(error.GetType().FullName + Message);
+                throw new System.Runtime.InteropServices.COMException(error.GetType().FullName + g_MensajeInactividad);
             }
             catch (Exception error)
             {
@@ -225,7 +225,7 @@ namespace KNmFaparBD
             }
             catch (TimeoutException error)
             {
-                throw new System.Runtime.InteropServices.COMException(error.GetType().FullName + Message);
+                throw new System.Runtime.InteropServices.COMException(error.GetType().FullName + g_MensajeInactividad);
             }
             catch (Exception error)
             {
@@ -300,11 +300,11 @@ namespace KNmFaparBD
             }
             catch (CommunicationException error)
             {
-                throw new System.Runtime.InteropServices.COMException(error.GetType().FullName + Message);
+                throw new System.Runtime.InteropServices.COMException(error.GetType().FullName + g_MensajeInactividad);
             }
             catch (TimeoutException error)
             {
-                throw new System.Runtime.InteropServices.COMException(error.GetType().FullName + Message);
+                throw new System.Runtime.InteropServices.COMException(error.GetType().FullName + g_MensajeInactividad);
             }
             catch (Exception error)
             {
@@ -324,11 +324,11 @@ namespace KNmFaparBD
             }
             catch (CommunicationException error)
             {
-                throw new System.Runtime.InteropServices.COMException(error.GetType().FullName + "  " + Message);
+                throw new System.Runtime.InteropServices.COMException(error.GetType().FullName + "  " + g_MensajeInactividad);
             }
             catch (TimeoutException error)
             {
-                throw new System.Runtime.InteropServices.COMException(error.GetType().FullName + "  " + Message);
+                throw new System.Runtime.InteropServices.COMException(error.GetType().FullName + "  " + g_MensajeInactividad);
             }
             catch (Exception error)
             {
@@ -348,11 +348,11 @@ namespace KNmFaparBD
             }
             catch (CommunicationException error)
             {
-                throw new System.Runtime.InteropServices.COMException(error.GetType().FullName + "  " + Message);
+                throw new System.Runtime.InteropServices.COMException(error.GetType().FullName + "  " + g_MensajeInactividad);
             }
             catch (TimeoutException error)
             {
-                throw new System.Runtime.InteropServices.COMException(error.GetType().FullName + "  " + Message);
+                throw new System.Runtime.InteropServices.COMException(error.GetType().FullName + "  " + g_MensajeInactividad);
             }
             catch (Exception error)
             {
@@ -378,11 +378,11 @@ namespace KNmFaparBD
             }
             catch (CommunicationException error)
             {
-                throw new System.Runtime.InteropServices.COMException(error.GetType().FullName + "  " + Message);
+                throw new System.Runtime.InteropServices.COMException(error.GetType().FullName + "  " + g_MensajeInactividad);
             }
             catch (TimeoutException error)
             {
-                throw new System.Runtime.InteropServices.COMException(error.GetType().FullName + "  " + Message);
+                throw new System.Runtime.InteropServices.COMException(error.GetType().FullName + "  " + g_MensajeInactividad);
             }
             catch (Exception error)
             {
@@ -408,11 +408,11 @@ namespace KNmFaparBD
             }
             catch (CommunicationException error)
             {
-                throw new System.Runtime.InteropServices.COMException(error.GetType().FullName + "  " + Message);
+                throw new System.Runtime.InteropServices.COMException(error.GetType().FullName + "  " + g_MensajeInactividad);
             }
             catch (TimeoutException error)
             {
-                throw new System.Runtime.InteropServices.COMException(error.GetType().FullName + "  " + Message);
+                throw new System.Runtime.InteropServices.COMException(error.GetType().FullName + "  " + g_MensajeInactividad);
             }
             catch (Exception error)
             {
@@ -437,11 +437,11 @@ namespace KNmFaparBD
             }
             catch (CommunicationException error)
             {
-                throw new System.Runtime.InteropServices.COMException(error.GetType().FullName + "  " + Message);
+                throw new System.Runtime.InteropServices.COMException(error.GetType().FullName + "  " + g_MensajeInactividad);
             }
             catch (TimeoutException error)
             {
-                throw new System.Runtime.InteropServices.COMException(error.GetType().FullName + "  " + Message);
+                throw new System.Runtime.InteropServices.COMException(error.GetType().FullName + "  " + g_MensajeInactividad);
             }
             catch (Exception error)
             {
@@ -480,7 +480,7 @@ namespace KNmFaparBD
             }
             catch (TimeoutException error)
             {
-                throw new System.Runtime.InteropServices.COMException(error.GetType().FullName + "  " + Message);
+                throw new System.Runtime.InteropServices.COMException(error.GetType().FullName + "  " + g_MensajeInactividad);
             }
             catch (Exception error)
             {
