@@ -395,12 +395,7 @@ namespace KNmFaparBD
 
             try
             {
-                Object[] datoIn;
-                datoIn = (Object[])pDataIN;
-
-                int estado = com.GenerarRMT(datoIn);
-
-                return estado;
+                return com.GenerarRMT((Object[])pDataIN);
             }
             catch (FaultException fault)
             {
@@ -425,11 +420,7 @@ namespace KNmFaparBD
         {
             try
             {
-                Object[] datoIn;
-                datoIn = (Object[])pDataIN;
-
-                com.AsignaEmpresa(datoIn);
-               
+                com.AsignaEmpresa((Object[])pDataIN);
             }
             catch (FaultException fault)
             {
